@@ -19,6 +19,14 @@ namespace Feeder.Commands
         }
 
         /// <summary>
+        /// For commands that take no parameter.
+        /// </summary>
+        public DelegateCommand(Action execute, Func<bool> canExecute = null)
+            : this(parameter => execute(), canExecute == null ? (Func<object, bool>)null : parameter => canExecute())
+        {
+        }
+
+        /// <summary>
         /// If passed, the canExecute func is called with the parameter.
         /// If canExecute is not passed, then it is considered true by default.
         /// </summary>

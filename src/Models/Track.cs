@@ -68,9 +68,8 @@ namespace Feeder.Models
         /// </summary>
         private static string GetShellAttribute(string path, string attributeName)
         {
-            // Creates the Shell automation object by its COM class id.
-            var shellType = Type.GetTypeFromCLSID(new System.Guid("13709620-C279-11CE-A49E-444553540000"));
-            var shell = Activator.CreateInstance(shellType) as Shell;
+            // Creates the Shell automation object through its interop's coclass.
+            var shell = new Shell();
             Folder folder = shell.NameSpace(System.IO.Path.GetDirectoryName(path));
 
             int attributeIndex = 0;

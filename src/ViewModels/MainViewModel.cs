@@ -55,6 +55,9 @@ namespace Feeder.ViewModels
       OpenDialogCommand = new DelegateCommand(
         parameter => DialogViewModel = parameter as DialogViewModelBase,
         parameter => DialogViewModel == null);
+      // Offered only where OpenDialogCommand would take the dialog.
+      ShowAboutBoxCommand = new DelegateCommand(() => OpenDialogCommand.Execute(new AboutScreenViewModel()),
+                                                () => OpenDialogCommand.CanExecute(null));
       
       // Published globally so that tabs such as FeedViewModel can open dialogs without a reference
       // to this view model.

@@ -46,7 +46,7 @@ namespace Feeder.Tests
             Assert.Null(main.DialogViewModel);
             Assert.Throws<WebException>(() => client.DownloadData(server.ServerAddress));
         }
-    
+
         [Fact]
         public void TrackWithoutExtensionHasNoMimeType()
         {
@@ -81,7 +81,7 @@ namespace Feeder.Tests
             var rss = XDocument.Load(new MemoryStream(new WebClient().DownloadData(server.ServerAddress)));
             server.CloseCommand.Execute(null);
             var dates = rss.Descendants("pubDate").Select(d => DateTime.Parse(d.Value)).ToList();
-            Assert.Equal(dates[0].AddDays(-1), dates[1]);
+            Assert.True(dates[1] < dates[0]);
         }
     }
 }

@@ -59,8 +59,9 @@ namespace Feeder
         /// on Track.Name, if Track changes, we don't know about it, therefore we register 
         /// dependencies for each subproperty: Track.Name, Track and Name, and notify 
         /// the synthetic property only if any of these was changed.
+        /// Returns an action that removes every handler it has hooked up.
         /// </summary>
-        protected void RegisterDependency(string property, INotifyPropertyChanged source, string sourcePath)
+        protected Action RegisterDependency(string property, INotifyPropertyChanged source, string sourcePath)
         {
             // Throws ArgumentNullException for empty strings too, so a "Track." path with an empty
             // tail fails when that level is hooked.
@@ -70,8 +71,7 @@ namespace Feeder
             // single direct dependency
             if (firstPropertyIndex == -1)
             {
-                RegisterNotification(property, source, sourcePath);
-                return;
+                return RegisterNotification(property, source, sourcePath);
             }
 
             // indirect dependency
@@ -81,44 +81,46 @@ namespace Feeder
             var remainingSourcePath = sourcePath.Substring(firstPropertyIndex + 1);
 
             // Three handlers: notify when the root changes, rehook when the root changes, and the
-            // first hook on the current root value.
-            RegisterNotification(property, source, sourceProperty);
-            RegisterRehook(property, source, sourceProperty, remainingSourcePath);
-            Hook(property, source, sourceProperty, remainingSourcePath);
+            // first hook on the current root value, which the rehook handler removes on a change.
+            var unregisterNotification = RegisterNotification(property, source, sourceProperty);
+            var unhook = Hook(property, source, sourceProperty, remainingSourcePath);
+            var unregisterRehook = RegisterRehook(property, source, sourceProperty, remainingSourcePath, unhook);
+            return () => { unregisterNotification(); unregisterRehook(); };
         }
 
         /// <summary>
         /// Adds a notification handler which notifies the property
         /// if the source changes.
         /// </summary>
-        private void RegisterNotification(string property, INotifyPropertyChanged source, string sourceProperty)
+        private Action RegisterNotification(string property, INotifyPropertyChanged source, string sourceProperty)
         {
-            if (source == null) return;
-            source.PropertyChanged += (sender, args) =>
+            if (source == null) return () => { };
+            PropertyChangedEventHandler handler = (sender, args) =>
                 {
                     if (args.PropertyName != sourceProperty) return;
-                    // Handlers are only ever added, never removed, so an object replaced at the
-                    // path root stays subscribed and can still raise notifications for this
-                    // property.
                     OnPropertyChanged(property);
                 };
+            source.PropertyChanged += handler;
+            return () => source.PropertyChanged -= handler;
         }
 
         /// <summary>
         /// Adds a notification handler which re-binds the subproperty paths 
         /// if the higher level object changes (happens with two-layered paths).
         /// </summary>
-        private void RegisterRehook(string property, INotifyPropertyChanged source, string pathRoot, string subPath)
+        private Action RegisterRehook(string property, INotifyPropertyChanged source, string pathRoot, string subPath, Action unhook)
         {
-            if (source == null) return;
-            source.PropertyChanged += (sender, args) =>
+            if (source == null) return unhook;
+            PropertyChangedEventHandler handler = (sender, args) =>
                 {
                     // the top level object has changed, rehook the property changed handler of the underlying object
                     if (args.PropertyName != pathRoot) return;
-                    // Each root change adds a fresh set of handlers on the new value; repeated
-                    // changes pile up handlers on this source.
-                    Hook(property, source, pathRoot, subPath);
+                    // The handlers on the old value are removed before the new value is hooked.
+                    unhook();
+                    unhook = Hook(property, source, pathRoot, subPath);
                 };
+            source.PropertyChanged += handler;
+            return () => { source.PropertyChanged -= handler; unhook(); };
         }
 
         /// <summary>
@@ -126,12 +128,13 @@ namespace Feeder
         /// If dependent on 'TrackViewModel.Track.Name', we depend on the following paths:
         /// 'TrackViewModel.Track.Name', 'TrackViewModel.Track', 'TrackViewModel' and 'TrackViewModel.Track.Name'.
         /// </summary>
-        private void Hook(string property, INotifyPropertyChanged source, string pathRoot, string subPath)
+        private Action Hook(string property, INotifyPropertyChanged source, string pathRoot, string subPath)
         {
             // A value that is null or does not implement INotifyPropertyChanged ends the chain
             // silently; a missing property name throws instead.
             var sourceValue = GetPropertyValue(source, pathRoot) as INotifyPropertyChanged;
-            if (sourceValue != null) RegisterDependency(property, sourceValue, subPath);
+            if (sourceValue != null) return RegisterDependency(property, sourceValue, subPath);
+            return () => { };
         }
 
         /// <summary>

@@ -114,9 +114,20 @@ namespace Feeder
 
       set
       {
-        lock (this.sync)
+        if (this.Dispatcher.CheckAccess())
         {
-          this.list[index] = value;
+          lock (this.sync)
+          {
+            var oldItem = this.list[index];
+            this.list[index] = value;
+
+            var e = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index);
+            this.OnCollectionChanged(e);
+          }
+        }
+        else
+        {
+          this.Dispatcher.Invoke(new Action<int, T>((i, item) => this[i] = item), DispatcherPriority.Send, index, value);
         }
       }
     }

@@ -143,11 +143,12 @@ namespace Feeder.Models
 
                 // The MIME type comes from the "Content Type" value under the extension's registry
                 // key; null if there is none.
-                var regKey = Registry.ClassesRoot.OpenSubKey(extension);
+                using (var regKey = Registry.ClassesRoot.OpenSubKey(extension))
+                {
+                    if (regKey == null || regKey.GetValue("Content Type") == null) return null;
 
-                if (regKey == null || regKey.GetValue("Content Type") == null) return null;
-
-                return regKey.GetValue("Content Type") as string;
+                    return regKey.GetValue("Content Type") as string;
+                }
             }
             catch (Exception)
             {

@@ -38,12 +38,18 @@ namespace Feeder.Tests
 
             parent.Child = new Child();
             Assert.Equal(1, notified);
-            parent.Child.Name = "first";
+            var first = parent.Child;
+            first.Name = "first";
             Assert.Equal(2, notified);
             parent.Child = new Child();
             Assert.Equal(3, notified);
             parent.Child.Name = "second";
             Assert.Equal(4, notified);
+            first.Name = "replaced";
+            Assert.Equal(4, notified);
+            parent.Child = first;
+            first.Name = "chosen again";
+            Assert.Equal(6, notified);
         }
     }
 }

@@ -1,4 +1,10 @@
 using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using Feeder.Models;
 using Feeder.Models.Server;
 using Xunit;
 
@@ -21,6 +27,31 @@ namespace Feeder.Tests
 
             server.Stop();
             Assert.Throws<InvalidOperationException>(() => server.Stop());
+        }
+
+        [Fact]
+        public void ClosesTheConnectionForATrackWhoseFileIsGone()
+        {
+            var server = new Server();
+            var path = Mp3("gone.mp3");
+            server.ServedObjects.Add("/gone.mp3", new Track(path));
+            File.Delete(path);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var accept = listener.BeginAcceptSocket(null, listener);
+            using (var client = new TcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port))
+            {
+                var request = Encoding.ASCII.GetBytes("GET /gone.mp3 HTTP/1.1\r\n\r\n");
+                client.GetStream().Write(request, 0, request.Length);
+                accept.AsyncWaitHandle.WaitOne();
+
+                // The server's accept callback, run on this thread: the test host swallows what a
+                // pool thread lets out, where the program would end.
+                typeof(Server).GetMethod("ProcessConnection", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(server, new object[] { accept });
+
+                Assert.Equal(string.Empty, new StreamReader(client.GetStream()).ReadToEnd());
+            }
+            listener.Stop();
         }
     }
 }

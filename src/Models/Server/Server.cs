@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -67,7 +68,7 @@ namespace Feeder.Models.Server
             while (true)
             {
                 // Only one accept is pending at a time; the next one is posted once the callback
-                // has signalled that a socket was taken.
+                // has signalled that the accept completed.
                 clientConnected.Reset();
                 server.BeginAcceptSocket(ProcessConnection, server);
                 clientConnected.WaitOne();
@@ -77,15 +78,14 @@ namespace Feeder.Models.Server
         private void ProcessConnection(IAsyncResult parameter)
         {
             var listener = parameter.AsyncState as TcpListener;
+            // Signalled before the accept is ended and the request is read, so a failed accept or
+            // a slow client does not block the next accept.
+            clientConnected.Set();
 
             try
             {
                 using (var client = listener.EndAcceptSocket(parameter))
                 {
-                    // Signalled before the request is read, so a slow client does not block the
-                    // next accept.
-                    clientConnected.Set();
-
                     // A receive blocking longer than 1000 ms raises SocketException, which
                     // ReadRequest turns into an empty request.
                     client.ReceiveTimeout = 1000;
@@ -150,6 +150,11 @@ namespace Feeder.Models.Server
             {
                 Debug.WriteLine(e.Message);
                 // a client has disconnected abnormally
+            }
+            catch (IOException e)
+            {
+                Debug.WriteLine(e.Message);
+                // a served file has been deleted or locked
             }
         }
 

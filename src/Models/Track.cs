@@ -56,9 +56,7 @@ namespace Feeder.Models
         /// </summary>
         private string GetTitle(string path)
         {
-            var title = GetShellAttribute(path, "Title");
-
-            return title;
+            return GetShellAttribute(path, "Title");
         }
 
         /// <summary>

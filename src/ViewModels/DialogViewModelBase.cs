@@ -13,8 +13,7 @@ namespace Feeder.ViewModels
     {
         public DialogViewModelBase()
         {
-            Action<object> closeAction = parameter => Close();
-            CloseCommand = new DelegateCommand(closeAction);
+            CloseCommand = new DelegateCommand(parameter => Close());
         }
 
         public ICommand CloseCommand { get; private set; }

@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 using System.Windows.Input;
 using Feeder.Commands;
@@ -16,8 +15,7 @@ namespace Feeder.ViewModels
 
             // The address includes the port, which is only valid after the server has been
             // started.
-            Action<object> copyAction = parameter => Clipboard.SetText(ServerAddress);
-            CopyToClipboardCommand = new DelegateCommand(copyAction);
+            CopyToClipboardCommand = new DelegateCommand(parameter => Clipboard.SetText(ServerAddress));
         }
 
         public ICommand CopyToClipboardCommand { get; private set; }
